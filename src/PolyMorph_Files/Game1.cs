@@ -114,15 +114,15 @@ namespace PolyMorph
         }
         public void PlayMenuSelected() {
             string[] files;
-            if (Directory.Exists(workingDir + @"\Levels\"))
-                files = Directory.GetFileSystemEntries(workingDir + @"\Levels\");
+            if (Directory.Exists(workingDir + @"/Levels/"))
+                files = Directory.GetFileSystemEntries(workingDir + @"/Levels/");
             else {
-                Directory.CreateDirectory(workingDir + @"\Levels\");
+                Directory.CreateDirectory(workingDir + @"/Levels/");
                 files = new string[] { "No Levels In Folder" };
             }
 
             for (int i = 0; i < files.Length; i++) {
-                int index = files[i].IndexOf("\\Levels\\");
+                int index = files[i].IndexOf("/Levels/");
                 if (index >= 0)
                     files[i] = files[i].Substring(index + 8);
 
@@ -145,9 +145,9 @@ namespace PolyMorph
 
 
         public void SelectLevelMenuSelected() {
-            string[] files = Directory.GetFileSystemEntries(workingDir + @"\Levels\");
+            string[] files = Directory.GetFileSystemEntries(workingDir + @"/Levels/");
             for (int i = 0; i < files.Length; i++) {
-                int index = files[i].IndexOf("\\Levels\\");
+                int index = files[i].IndexOf("/Levels/");
                 files[i] = files[i].Substring(index + 8);
 
             }

@@ -653,7 +653,7 @@ namespace PolyMorph.LevelEditor
         }
         public void HandleInput()
         {
-            if (InputMan.OnPress(Keys.F1) && PhysicsGame.gamestate == GameState.game)
+            if (InputMan.OnPress(Keys.F1) && PhysicsGame.gamestate == GameState.Editor)
                 ToggleEditorMode();
 
             if (editorMode && !BuildBorder)
@@ -811,7 +811,7 @@ namespace PolyMorph.LevelEditor
         }
         public static void loadNext()
         {
-            if (PhysicsGame.gamestate == GameState.game && !Singleton.editorMode)
+            if (PhysicsGame.gamestate == GameState.Editor && !Singleton.editorMode)
             {
                 Singleton.ToggleEditorMode();
                 return;
@@ -830,7 +830,7 @@ namespace PolyMorph.LevelEditor
         public static void Reload()
         {
             AudioMan.PlayCue("Fail");
-            if (PhysicsGame.gamestate == GameState.game)
+            if (PhysicsGame.gamestate == GameState.Editor)
                 return;
             EffectTile.instances = 0;
             EffectTile.instanceWithAccess = int.MaxValue;
@@ -865,17 +865,17 @@ namespace PolyMorph.LevelEditor
         #region modes
         public void ToggleEditorMode()
         {
-            if (!editorMode)
+            if (editorMode)
             {
                 UNITGP = new CircleUnit(physicsGame, world, materials["Wood"], StartPos, 0f, 23f, 0.5f, SaveLineCounter, "Player");
             GamePiece._ScreenOffset = StartPos;
                 UNITGP.Initialize();
-                gamePieces.Add(UNITGP);
+                gamePieces.Insert(0, UNITGP);
                 Components.Add(UNITGP);
             }
             else
             {
-                if (PhysicsGame.gamestate == GameState.game) //Removes Unit
+                if (PhysicsGame.gamestate == GameState.Editor) //Removes Unit
                 {
                     Gravity = gravity;
                     world.RemoveBody(UNITGP.body);

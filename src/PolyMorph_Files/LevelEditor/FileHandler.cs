@@ -13,9 +13,9 @@ namespace PolyMorph.LevelEditor
                 return "";
 
             if (LevelName == "")
-                LevelName = workingDir + @"\Levels\Level0.txt";
+                LevelName = workingDir + @"/Levels/Level0.txt";
             else
-                LevelName = workingDir + @"\Levels\" + LevelName;
+                LevelName = workingDir + @"/Levels/" + LevelName;
 
             if (!LevelName.EndsWith(".txt"))
                 LevelName += ".txt";
@@ -33,11 +33,11 @@ namespace PolyMorph.LevelEditor
 
         public static string Save(string LevelData)
         {
-            if (!Directory.Exists(workingDir + @"\Levels"))
-                Directory.CreateDirectory(workingDir + @"\Levels");
+            if (!Directory.Exists(workingDir + @"/Levels"))
+                Directory.CreateDirectory(workingDir + @"/Levels");
 
-            int levelNumber = Directory.GetFiles(workingDir + @"\Levels").Length;
-            StreamWriter writer = new StreamWriter(workingDir + @"\Levels\Level" + levelNumber + ".txt", true);
+            int levelNumber = Directory.GetFiles(workingDir + @"/Levels").Length;
+            StreamWriter writer = new StreamWriter(workingDir + @"/Levels/Level" + levelNumber + ".txt", true);
 
             string[] lines = LevelData.Split('\n');
             for (int i = 0; i < lines.Length; i++)

@@ -1,0 +1,4 @@
+namespace PolyGameEngine.Tools
+{
+    public enum GameState { MainMenu, Game, Editor, PauseMenu, SelectLevel, Help, About, Quit }
+}
