@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using PolyGameEngine.GamePieces;
+using PolyGameEngine.Tools;
+using PolyMorph.LevelEditor;
+using Xunit;
+
+namespace PolyMorph.Tests
+{
+    /// <summary>
+    /// One Game1 for all tests, run frame by frame on its own thread (its window's GL context lives there),
+    /// with the keyboard and mouse that InputMan reads set by the tests.
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        readonly Thread thread;
+        public Game1 Game;
+        public GameState StartState;
+        public KeyboardState Keyboard;
+        public MouseState Mouse;
+
+        public GameFixture()
+        {
+            thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+            thread.Start();
+            InputMan.ReadKeyboard = () => Keyboard;
+            InputMan.ReadMouse = () => Mouse;
+            Run(() =>
+            {
+                Game = new Game1();
+                Game.RunOneFrame();
+                StartState = PhysicsGame.gamestate;
+            });
+        }
+
+        public void Run(Action action)
+        {
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = e; }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        public void Dispose()
+        {
+            Run(() => Game.Dispose());
+            work.CompleteAdding();
+            thread.Join();
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+
+    /// <summary>
+    /// What the tests do as a player would: frames with keys held, key taps, clicks, and levels started from their text.
+    /// </summary>
+    [Collection("Game")]
+    public abstract class GameTest
+    {
+        protected readonly GameFixture fixture;
+        protected Game1 Game { get { return fixture.Game; } }
+        protected Level Level { get { return Level.Singleton; } }
+
+        protected GameTest(GameFixture fixture)
+        {
+            this.fixture = fixture;
+            fixture.Keyboard = new KeyboardState();
+            fixture.Mouse = new MouseState();
+        }
+
+        protected void Frames(int count, params Keys[] keys)
+        {
+            fixture.Keyboard = new KeyboardState(keys);
+            for (int i = 0; i < count; i++)
+                Game.RunOneFrame();
+            fixture.Keyboard = new KeyboardState();
+        }
+
+        protected void Tap(params Keys[] keys)
+        {
+            Frames(1, keys);
+            Frames(1);
+        }
+
+        protected void Click(Vector2 at, ButtonState left = ButtonState.Released, ButtonState right = ButtonState.Released, int scroll = 0)
+        {
+            fixture.Mouse = new MouseState((int)at.X, (int)at.Y, scroll, left, ButtonState.Released, right, ButtonState.Released, ButtonState.Released);
+            Frames(1);
+            fixture.Mouse = new MouseState((int)at.X, (int)at.Y, scroll, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            Frames(1);
+        }
+
+        /// <summary>Plays a level given as the text of a level file, as Play and Select Level do.</summary>
+        protected void Play(params string[] lines)
+        {
+            PhysicsGame.gamestate = GameState.Game;
+            Level.EditorMode = false;
+            Level.BuildBorder = false;
+            Level.BuildLevel(string.Join("\n", lines));
+        }
+
+        protected T Piece<T>() where T : GamePiece
+        {
+            return Game.Components.OfType<T>().First();
+        }
+
+        protected CircleUnit Ball { get { return Piece<CircleUnit>(); } }
+    }
+}
