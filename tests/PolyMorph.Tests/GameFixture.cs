@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -34,6 +36,7 @@ namespace PolyMorph.Tests
             Run(() =>
             {
                 Game = new Game1();
+                Game.InactiveSleepTime = TimeSpan.Zero;
                 Game.RunOneFrame();
                 StartState = PhysicsGame.gamestate;
             });
@@ -73,8 +76,9 @@ namespace PolyMorph.Tests
     /// What the tests do as a player would: frames with keys held, key taps, clicks, and levels started from their text.
     /// </summary>
     [Collection("Game")]
-    public abstract class GameTest
+    public abstract class GameTest : IDisposable
     {
+        readonly List<string> files = new List<string>();
         protected readonly GameFixture fixture;
         protected Game1 Game { get { return fixture.Game; } }
         protected Level Level { get { return Level.Singleton; } }
@@ -86,11 +90,15 @@ namespace PolyMorph.Tests
             fixture.Mouse = new MouseState();
         }
 
+        /// <summary>Runs frames of exactly one update each (1/60 s of game time) with these keys held.</summary>
         protected void Frames(int count, params Keys[] keys)
         {
             fixture.Keyboard = new KeyboardState(keys);
             for (int i = 0; i < count; i++)
+            {
+                Game.ResetElapsedTime();
                 Game.RunOneFrame();
+            }
             fixture.Keyboard = new KeyboardState();
         }
 
@@ -108,13 +116,33 @@ namespace PolyMorph.Tests
             Frames(1);
         }
 
-        /// <summary>Plays a level given as the text of a level file, as Play and Select Level do.</summary>
-        protected void Play(params string[] lines)
+        /// <summary>Writes a level file into Levels/ (removed after the test) and plays it, as Select Level does.</summary>
+        protected void Play(string name, params string[] lines)
         {
+            Write(name, lines);
             PhysicsGame.gamestate = GameState.Game;
-            Level.EditorMode = false;
-            Level.BuildBorder = false;
-            Level.BuildLevel(string.Join("\n", lines));
+            Level.PlayMode(name);
+        }
+
+        protected void Write(string name, params string[] lines)
+        {
+            files.Add("Levels/" + name + ".txt");
+            File.WriteAllLines(files[files.Count - 1], lines);
+        }
+
+        /// <summary>A row of stone tiles, their top at y - 25.</summary>
+        protected static string Floor(int y, int fromX, int toX)
+        {
+            List<string> tiles = new List<string>();
+            for (int x = fromX; x <= toX; x += 50)
+                tiles.Add("@Tile Stone " + x + " " + y + " 0 " + tiles.Count + " Stone");
+            return string.Join("\n", tiles);
+        }
+
+        public void Dispose()
+        {
+            foreach (string file in files)
+                File.Delete(file);
         }
 
         protected T Piece<T>() where T : GamePiece
