@@ -78,7 +78,7 @@ namespace PolyMorph.Tests
     [Collection("Game")]
     public abstract class GameTest : IDisposable
     {
-        readonly List<string> files = new List<string>();
+        protected readonly List<string> files = new List<string>();
         protected readonly GameFixture fixture;
         protected Game1 Game { get { return fixture.Game; } }
         protected Level Level { get { return Level.Singleton; } }
@@ -108,12 +108,15 @@ namespace PolyMorph.Tests
             Frames(1);
         }
 
-        protected void Click(Vector2 at, ButtonState left = ButtonState.Released, ButtonState right = ButtonState.Released, int scroll = 0)
+        /// <summary>Moves the mouse there and presses a button (0 left, 1 middle, 2 right) for a frame, with these keys held.</summary>
+        protected void Click(Vector2 at, int button, params Keys[] keys)
         {
-            fixture.Mouse = new MouseState((int)at.X, (int)at.Y, scroll, left, ButtonState.Released, right, ButtonState.Released, ButtonState.Released);
-            Frames(1);
-            fixture.Mouse = new MouseState((int)at.X, (int)at.Y, scroll, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
-            Frames(1);
+            ButtonState[] buttons = new ButtonState[3];
+            buttons[button] = ButtonState.Pressed;
+            fixture.Mouse = new MouseState((int)at.X, (int)at.Y, fixture.Mouse.ScrollWheelValue, buttons[0], buttons[1], buttons[2], ButtonState.Released, ButtonState.Released);
+            Frames(1, keys);
+            fixture.Mouse = new MouseState((int)at.X, (int)at.Y, fixture.Mouse.ScrollWheelValue, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            Frames(1, keys);
         }
 
         /// <summary>Writes a level file into Levels/ (removed after the test) and plays it, as Select Level does.</summary>
