@@ -170,7 +170,7 @@ namespace PolyMorph.Tests
         }
 
         [Fact]
-        public void F12ClearsTheLevelAndF6LoadsTheCurrentOne()
+        public void F6LoadsTheCurrentLevelToSaveAgainAndF12ClearsIt()
         {
             fixture.Run(() =>
             {
@@ -180,6 +180,9 @@ namespace PolyMorph.Tests
                 Tap(Keys.F6);
                 Tap(Keys.Enter);
                 Assert.Equal(16, Game.Components.OfType<Tile>().Count());
+                string[] saved = SaveAndRead();
+                Assert.Equal(17, saved.Length);
+                Assert.Single(saved, line => line.StartsWith("@LevelSettings"));
                 Tap(Keys.F12);
                 Assert.Empty(Game.Components.OfType<Tile>());
                 Assert.True(Level.BuildBorder);

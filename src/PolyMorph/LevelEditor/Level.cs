@@ -740,7 +740,8 @@ namespace PolyMorph.LevelEditor
             data += "@LevelSettings " + GravityX + " " + GravityY + " " + StartPos.X + " " + StartPos.Y + " " + BGindex +" " + levelSize.X +" "+ levelSize.Y+ "\n";
             foreach (string line in stringList)
             {
-                data += line + "\n";
+                if (!line.StartsWith("@LevelSettings"))
+                    data += line + "\n";
             }
             currentLevel = FileHandler.Save(data);
         }
