@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using PolyGameEngine.GamePieces;
 using PolyGameEngine.Tools;
@@ -106,12 +107,15 @@ namespace PolyMorph.Tests
         }
 
         [Fact]
-        public void EverySoundThePiecesPlayIsLoaded()
+        public void EverySoundThePiecesPlayIsLoadedAndTheMenuMusicStartsAgainWhenItEnds()
         {
             fixture.Run(() =>
             {
                 foreach (string cue in new[] { "Fail", "Finish", "Flare", "Pop", "Teleport" })
                     AudioMan.PlayCue(cue);
+                AudioMan.music.Stop();
+                Frames(1);
+                Assert.Equal(SoundState.Playing, AudioMan.music.State);
             });
         }
 

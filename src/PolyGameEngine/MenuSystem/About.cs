@@ -17,11 +17,6 @@ namespace PolyGameEngine.MenuSystem
             selectable = false;
         }
 
-        public void draw(SpriteBatch spriteBatch)
-        {
-            DrawMenu(spriteBatch);
-        }
-
         protected override void Back()
         {
             PhysicsGame.gamestate = GameState.MainMenu;

@@ -20,11 +20,6 @@ namespace PolyGameEngine.MenuSystem
             set { items = value; selected = 0; }
         }
 
-        public void draw(SpriteBatch spriteBatch)
-        {
-            DrawMenu(spriteBatch);
-        }
-
         protected override void Choose(int index)
         {
             PhysicsGame.gamestate = GameState.Game;

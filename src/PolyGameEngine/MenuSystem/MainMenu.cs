@@ -20,7 +20,7 @@ namespace PolyGameEngine.MenuSystem
 
         public void Draw(SpriteBatch spriteBatch)
         {
-            DrawMenu(spriteBatch);
+            draw(spriteBatch);
         }
 
         protected override void Choose(int index)

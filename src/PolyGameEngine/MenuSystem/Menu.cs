@@ -54,7 +54,7 @@ namespace PolyGameEngine.MenuSystem
         {
         }
 
-        protected void DrawMenu(SpriteBatch spriteBatch)
+        public void draw(SpriteBatch spriteBatch)
         {
             spriteBatch.GraphicsDevice.Clear(Color.Black);
             string[] lines = items ?? new string[0];

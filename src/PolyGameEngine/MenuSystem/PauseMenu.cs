@@ -11,11 +11,6 @@ namespace PolyGameEngine.MenuSystem
         {
         }
 
-        public void draw(SpriteBatch spriteBatch)
-        {
-            DrawMenu(spriteBatch);
-        }
-
         protected override void Choose(int index)
         {
             PhysicsGame.gamestate = index == 0 ? PhysicsGame.pausedGamestate : index == 1 ? GameState.MainMenu : GameState.Quit;

@@ -14,7 +14,7 @@ namespace PolyGameEngine.Tools
         public static int iLoop;
         static Game game;
         static Dictionary<string, SoundEffect> sounds = new Dictionary<string, SoundEffect>();
-        static SoundEffectInstance music;
+        public static SoundEffectInstance music;
 
         public static void Initialize(Game Game)
         {
