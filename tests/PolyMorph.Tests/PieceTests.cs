@@ -40,6 +40,17 @@ namespace PolyMorph.Tests
         }
 
         [Fact]
+        public void TheLevelsBorderKeepsTheBallInside()
+        {
+            fixture.Run(() =>
+            {
+                Play("Border", "@LevelSettings 0 4 75 425 0 300 500", Floor(475, 25, 275));
+                Frames(150, Keys.Right);
+                Assert.InRange(Ball.position.X, 250, 300 - 10 - 23 + 0.5f);
+            });
+        }
+
+        [Fact]
         public void AMaterialTileTurnsTheBallToItsMaterialAndRubberBounces()
         {
             fixture.Run(() =>
