@@ -88,6 +88,11 @@ namespace PolyMorph.Tests
             this.fixture = fixture;
             fixture.Keyboard = new KeyboardState();
             fixture.Mouse = new MouseState();
+            fixture.Run(() =>
+            {
+                PhysicsGame.gamestate = GameState.MainMenu;
+                Frames(1);
+            });
         }
 
         /// <summary>Runs frames of exactly one update each (1/60 s of game time) with these keys held.</summary>

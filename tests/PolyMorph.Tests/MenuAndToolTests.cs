@@ -27,6 +27,28 @@ namespace PolyMorph.Tests
         }
 
         [Fact]
+        public void TheGameStartsAtTheMainMenuWithItsMusicLooping()
+        {
+            Assert.Equal(GameState.MainMenu, fixture.StartState);
+            Assert.NotNull(Level.Singleton);
+            Assert.Equal(1, AudioMan.iLoop);
+        }
+
+        [Fact]
+        public void PlayOpensLevel0WithTheBallOnTheFloor()
+        {
+            fixture.Run(() =>
+            {
+                PhysicsGame.gamestate = GameState.MainMenu;
+                Tap(Keys.Enter);
+                Assert.Equal(GameState.Game, PhysicsGame.gamestate);
+                Assert.Equal("Level0", Level.currentLevel);
+                Frames(60);
+                Assert.InRange(Ball.position.Y, 420, 430);
+            });
+        }
+
+        [Fact]
         public void TheMainMenuOpensTheEditorHelpAndAboutAndQuits()
         {
             fixture.Run(() =>
