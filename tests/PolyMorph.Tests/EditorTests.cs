@@ -132,7 +132,7 @@ namespace PolyMorph.Tests
                 Vector2 start = new Vector2(225, 225) - Level.Offset;
                 Tap(Keys.F1);
                 Assert.False(Level.editorMode);
-                Assert.Equal(start, Ball.position, new Vector2Comparer(2));
+                Assert.InRange(Vector2.Distance(start, Ball.position), 0, 2);
                 Assert.Equal(Ball.position, Level.PlayerPosition);
                 Tap(Keys.F1);
                 Assert.True(Level.editorMode);
@@ -187,14 +187,6 @@ namespace PolyMorph.Tests
                 Assert.Empty(Game.Components.OfType<Tile>());
                 Assert.True(Level.BuildBorder);
             });
-        }
-
-        class Vector2Comparer : System.Collections.Generic.IEqualityComparer<Vector2>
-        {
-            readonly float tolerance;
-            public Vector2Comparer(float tolerance) { this.tolerance = tolerance; }
-            public bool Equals(Vector2 a, Vector2 b) { return Vector2.Distance(a, b) <= tolerance; }
-            public int GetHashCode(Vector2 v) { return 0; }
         }
     }
 }
