@@ -216,6 +216,17 @@ namespace PolyMorph.Tests
         }
 
         [Fact]
+        public void APlankWithNoRpmTurnsTheEndTheBallRestsOnDown()
+        {
+            fixture.Run(() =>
+            {
+                Play("Seesaw", "@LevelSettings 0 4 340 250 0 800 500", "@RoundRobin Plank 400 300 0 1 5 0 0 Plank");
+                Frames(60);
+                Assert.True(Piece<RoundRobin>().rotation < -0.1f);
+            });
+        }
+
+        [Fact]
         public void ReachingTheFinishLoadsTheNextLevelThenLevel0WhenThereIsNone()
         {
             fixture.Run(() =>

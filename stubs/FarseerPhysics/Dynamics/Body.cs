@@ -90,10 +90,10 @@ namespace FarseerPhysics.Dynamics
             LinearVelocity += impulse / (m > 0 ? m : 1);
         }
 
-        // Only free dynamic bodies are moved by contacts.
+        // Only free dynamic bodies are moved by contacts; pinned ones are still turned by them.
         internal bool Movable { get { return BodyType == BodyType.Dynamic && Joint == null; } }
         internal float InvMass { get { float m = Mass; return Movable && m > 0 ? 1 / m : 0; } }
-        internal float InvInertia { get { float i = Inertia; return Movable && i > 0 ? 1 / i : 0; } }
+        internal float InvInertia { get { float i = Inertia; return BodyType == BodyType.Dynamic && i > 0 ? 1 / i : 0; } }
         internal Vector2 Pivot { get { return Joint != null ? Joint.WorldAnchor : Position; } }
 
         internal Vector2 VelocityAt(Vector2 point)
