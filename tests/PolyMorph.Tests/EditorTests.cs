@@ -100,7 +100,22 @@ namespace PolyMorph.Tests
                 Click(new Vector2(425, 425), 0);
                 string[] planks = SaveAndRead().Where(line => line.StartsWith("@RoundRobin Plank")).ToArray();
                 Assert.Equal(new[] { "2 1 5 5", "-2 1 5 5", "0 1 5 5" }, planks.Select(line => string.Join(" ", line.Split(' ').Skip(4).Take(4))));
-                Choose(Pieces - PlankIndex);
+                Tap(Keys.Right);
+                fixture.Mouse = new MouseState(0, 0, fixture.Mouse.ScrollWheelValue + 120, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+                Frames(1);
+                Tap(Keys.LeftAlt);
+                Click(new Vector2(725, 325), 0);
+                Func<RoundRobin> robin = () => Game.Components.OfType<RoundRobin>().Single(piece => piece.GPID != "Plank");
+                float placed = robin().rotation;
+                Frames(30);
+                Assert.True(robin().rotation < placed, "an anticlockwise rpm turns it anticlockwise");
+                SaveAndRead();
+                Tap(Keys.F6);
+                Tap(Keys.Enter);
+                placed = robin().rotation;
+                Frames(30);
+                Assert.True(robin().rotation < placed, "and so it does when loaded");
+                Choose(Pieces - PlankIndex - 1);
             });
         }
 
@@ -174,15 +189,22 @@ namespace PolyMorph.Tests
         {
             fixture.Run(() =>
             {
-                Write("Edit", "@LevelSettings 0 4 75 75 0 800 500", Floor(475, 25, 775));
+                Write("Edit", "@LevelSettings 0 4 175 125 0 800 500", Floor(475, 25, 775));
                 NewEditor();
                 Level.currentLevel = "Edit";
                 Tap(Keys.F6);
                 Tap(Keys.Enter);
                 Assert.Equal(16, Game.Components.OfType<Tile>().Count());
+                Choose(StoneIndex);
+                Click(new Vector2(225, 225), 0);
+                Click(new Vector2(225, 225), 2);
+                Click(new Vector2(75, 475) + Level.Offset, 2, Keys.LeftControl);
+                Write("Level" + (Directory.GetFiles("Levels").Length + 1), "@LevelSettings 0 4 75 75 0 800 500");
                 string[] saved = SaveAndRead();
-                Assert.Equal(17, saved.Length);
-                Assert.Single(saved, line => line.StartsWith("@LevelSettings"));
+                Assert.Equal(new[] { "@LevelSettings", "0", "4", "175", "125" }, saved[0].Split(' ').Take(5));
+                Assert.Equal(new[] { "@Tile Stone 25 475 0 0 Stone", "@Tile Stone 125 475 0 2 Stone" }, saved.Skip(1).Take(2));
+                Assert.Equal(15, saved.Length - 1);
+                Choose(Pieces - StoneIndex);
                 Tap(Keys.F12);
                 Assert.Empty(Game.Components.OfType<Tile>());
                 Assert.True(Level.BuildBorder);

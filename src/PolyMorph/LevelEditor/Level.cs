@@ -183,6 +183,7 @@ namespace PolyMorph.LevelEditor
         public GamePiece addGamePiece(GamePiece GamePiece)
         {
             GamePiece.Initialize();
+            GamePiece.SaveLineIndex = SaveLineCounter; // its line in stringList, which a deletion blanks
             if (!GamePiece.GetType().IsSubclassOf(typeof(Unit)))
                 Components.Add(GamePiece);
             gamePieces.Add(GamePiece);
@@ -242,19 +243,19 @@ namespace PolyMorph.LevelEditor
                 switch (currentSelectedTile)
                 {
                     case TileName.BigBoulder:
-                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm * sign, 100.0f, rotation, SaveLineCounter, "BigBoulder"));
+                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm, 100.0f, rotation, SaveLineCounter, "BigBoulder"));
                         stringList.Add("@RoundRobin BoulderBig " + LevelPosition.X + " " + LevelPosition.Y + " " + rpm + " " + sign + " 100 " + rotation + " " + SaveLineCounter + " " + "BigBoulder");
                         break;
                     case TileName.MediumBoulder:
-                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm * sign, 100.0f, rotation, SaveLineCounter, "MediumBoulder"));
+                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm, 100.0f, rotation, SaveLineCounter, "MediumBoulder"));
                         stringList.Add("@RoundRobin BoulderMedium " + LevelPosition.X + " " + LevelPosition.Y + " " + rpm + " " + sign + " 100 " + rotation + " " + SaveLineCounter + " " + "MediumBoulder");
                         break;
                     case TileName.SmallBoulder:
-                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm * sign, 100.0f, rotation, SaveLineCounter, "SmallBoulder"));
+                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm, 100.0f, rotation, SaveLineCounter, "SmallBoulder"));
                         stringList.Add("@RoundRobin BoulderSmall " + LevelPosition.X + " " + LevelPosition.Y + " " + rpm + " " + sign + " 100 " + rotation + " " + SaveLineCounter + " " + "SmallBoulder");
                         break;
                     case TileName.CrossPlank:
-                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm * sign, 100.0f, rotation, SaveLineCounter, "CrossPlank"));
+                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm, 100.0f, rotation, SaveLineCounter, "CrossPlank"));
                         stringList.Add("@RoundRobin CrossPlank " + LevelPosition.X + " " + LevelPosition.Y + " " + rpm + " " + sign + " 100 " + rotation + " " + SaveLineCounter + " " + "CrossPlank");
                         break;
                     case TileName.Fan:
@@ -298,7 +299,7 @@ namespace PolyMorph.LevelEditor
                         stringList.Add("@SmallPieceFromTexture Spike " + LevelPosition.X + " " + LevelPosition.Y + " " + rotation + " " + SaveLineCounter + " " + "Spike");
                         break;
                     case TileName.SpikeyRobin:
-                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm * sign, 100.0f, rotation, SaveLineCounter, "SpikeyRobin"));
+                        addGamePiece(new RoundRobin(physicsGame, world, DefaultMaterial, Textures[currentSelectedTile], LevelPosition, rpm, 100.0f, rotation, SaveLineCounter, "SpikeyRobin"));
                         stringList.Add("@RoundRobin SpikeyRobin " + LevelPosition.X + " " + LevelPosition.Y + " " + rpm + " " + sign + " 100 " + rotation + " " + SaveLineCounter + " " + "Spikeyrobin");
                         break;
                     case TileName.Steel:
@@ -373,12 +374,14 @@ namespace PolyMorph.LevelEditor
                     stringList.Add(line);
             }
             #endregion
-            for (int i = 0; i < Level.Length; i++)
+            for (int i = 0; i < stringList.Count; i++)
             {
-                GamePiece temp = BuildLevelLine(Level[i]);
+                SaveLineCounter = i;
+                GamePiece temp = BuildLevelLine(stringList[i]);
                 if(temp != null)
                     Components.Add(temp);
             }
+            SaveLineCounter = stringList.Count;
         }
         public GamePiece BuildLevelLine(string line)
         {
@@ -392,7 +395,7 @@ namespace PolyMorph.LevelEditor
                 Components.Add(border);
                 physicsGame.Background = Backgrounds[BGindex];
                 if (editorMode)
-                    UNITGP = new CircleUnit(physicsGame, world, materials["Wood"], new Vector2(Convert.ToSingle(commandString[3]), Convert.ToSingle(commandString[4])), 0f, 23f, 0.5f, 0, "Player");
+                    UNITGP = new CircleUnit(physicsGame, world, materials["Wood"], StartPos = new Vector2(Convert.ToSingle(commandString[3]), Convert.ToSingle(commandString[4])), 0f, 23f, 0.5f, 0, "Player");
                 else
                     return addGamePiece(new CircleUnit(physicsGame, world, materials["Wood"], new Vector2(Convert.ToSingle(commandString[3]), Convert.ToSingle(commandString[4])), 0f, 23f, 0.5f, 0, "Player"));
             }
@@ -404,7 +407,7 @@ namespace PolyMorph.LevelEditor
             {
                 addGamePiece(new RoundRobin(
                     physicsGame, world, DefaultMaterial, LoadTextureGP(commandString[1])
-                    , new Vector2(Convert.ToSingle(commandString[2]), Convert.ToSingle(commandString[3])), Convert.ToSingle(commandString[4]) * Convert.ToSingle(commandString[5])
+                    , new Vector2(Convert.ToSingle(commandString[2]), Convert.ToSingle(commandString[3])), Convert.ToSingle(commandString[4])
                     , Convert.ToSingle(commandString[6]), Convert.ToSingle(commandString[7]), Convert.ToInt32(commandString[8]), commandString[9]));
             }
             if (commandString[0].Equals("@Fan"))

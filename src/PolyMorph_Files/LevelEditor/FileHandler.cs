@@ -37,6 +37,8 @@ namespace PolyMorph.LevelEditor
                 Directory.CreateDirectory(workingDir + @"/Levels");
 
             int levelNumber = Directory.GetFiles(workingDir + @"/Levels").Length;
+            while (File.Exists(workingDir + @"/Levels/Level" + levelNumber + ".txt"))
+                levelNumber++;
             StreamWriter writer = new StreamWriter(workingDir + @"/Levels/Level" + levelNumber + ".txt", true);
 
             string[] lines = LevelData.Split('\n');
