@@ -130,7 +130,7 @@ namespace PolyMorph
             if (files.Length == 0)
                 files = new string[] { "No Levels In Folder"};
             LevelSelectMenu.levels = files;
-            if (files!=null && files.Length>0)
+            if (files[0] != "No Levels In Folder")
             levelTest.PlayMode();
             else gamestate= GameState.MainMenu;
         }
@@ -145,6 +145,7 @@ namespace PolyMorph
 
 
         public void SelectLevelMenuSelected() {
+            Directory.CreateDirectory(workingDir + @"/Levels/");
             string[] files = Directory.GetFileSystemEntries(workingDir + @"/Levels/");
             for (int i = 0; i < files.Length; i++) {
                 int index = files[i].IndexOf("/Levels/");

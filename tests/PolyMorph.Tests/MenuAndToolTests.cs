@@ -88,8 +88,26 @@ namespace PolyMorph.Tests
                 PhysicsGame.gamestate = GameState.SelectLevel;
                 Tap(Keys.Escape);
                 Assert.Equal(GameState.MainMenu, PhysicsGame.gamestate);
-                Tap(Keys.Up);
-                Tap(Keys.Up);
+                Directory.Move("Levels", "Levels.kept");
+                try
+                {
+                    Tap(Keys.Enter);
+                    Tap(Keys.Enter);
+                    Frames(1);
+                    Assert.Equal(GameState.Game, PhysicsGame.gamestate);
+                    PhysicsGame.gamestate = GameState.MainMenu;
+                    Tap(Keys.Up);
+                    Tap(Keys.Up);
+                    Directory.Delete("Levels", true);
+                    Tap(Keys.Enter);
+                    Assert.Equal(GameState.MainMenu, PhysicsGame.gamestate);
+                }
+                finally
+                {
+                    if (Directory.Exists("Levels"))
+                        Directory.Delete("Levels", true);
+                    Directory.Move("Levels.kept", "Levels");
+                }
             });
         }
 

@@ -1026,7 +1026,7 @@ namespace PolyMorph.LevelEditor
         {
             if (EditorMode)
                 HandleEditorCamera();
-            else
+            else if (gamePieces.Count > 0)
                 HandleOnUserCamera();
         }
 
