@@ -85,6 +85,9 @@ namespace PolyMorph.Tests
                     Assert.Equal(GameState.Game, PhysicsGame.gamestate);
                 }
                 Assert.Equal("Level5.txt", Level.currentLevel);
+                Write("Level6", "@LevelSettings 0 4 75 425 0 800 500");
+                Level.loadNext();
+                Assert.Equal("Level6", Level.currentLevel);
                 PhysicsGame.gamestate = GameState.SelectLevel;
                 Tap(Keys.Escape);
                 Assert.Equal(GameState.MainMenu, PhysicsGame.gamestate);

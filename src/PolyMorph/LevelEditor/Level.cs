@@ -823,7 +823,7 @@ namespace PolyMorph.LevelEditor
 
             try
             {
-                string next = "Level" + ((Convert.ToInt16(Level.currentLevel.Remove(0, 5)) + 1).ToString());
+                string next = "Level" + ((Convert.ToInt16(Level.currentLevel.Remove(0, 5).Replace(".txt", "")) + 1).ToString());
                 Singleton.Load(next);
             }
             catch
