@@ -48,7 +48,7 @@ namespace PolyMorph.CustomGamePieces
 
         public override void StartEffect()
         {
-            ((GamePiece)AffectedGamePiece).friction = 0f;
+            AffectedGamePiece.friction = 0f;
             base.StartEffect();
         }
 
@@ -61,7 +61,7 @@ namespace PolyMorph.CustomGamePieces
         public override void EndEffect()
         {
             if(AffectedGamePiece != null)
-                ((GamePiece)AffectedGamePiece).friction = ((GamePiece)AffectedGamePiece).material.Friction;
+                AffectedGamePiece.friction = AffectedGamePiece.material.Friction;
             base.EndEffect();
         }
 

@@ -145,7 +145,7 @@ namespace PolyMorph.LevelEditor
 
         public Vector2 viewport
         {
-            get { return new Vector2(physicsGame.graphics.GraphicsDevice.Viewport.Width, (float)physicsGame.graphics.GraphicsDevice.Viewport.Height); }
+            get { return new Vector2(physicsGame.graphics.GraphicsDevice.Viewport.Width, physicsGame.graphics.GraphicsDevice.Viewport.Height); }
         }
         #endregion
         //vars for world
@@ -162,7 +162,7 @@ namespace PolyMorph.LevelEditor
         public static Vector2 levelSize;
         #endregion
         public Level(PhysicsGame PhysicsGame)
-            : base((Game)PhysicsGame)
+            : base(PhysicsGame)
         {
             Singleton = this;
             physicsGame = PhysicsGame;
