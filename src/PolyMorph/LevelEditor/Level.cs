@@ -555,7 +555,6 @@ namespace PolyMorph.LevelEditor
             Rectangle MRECT100 = new Rectangle((int)(mouseposition.X), (int)(mouseposition.Y), 100, 100);
             Rectangle MRECT150 = new Rectangle((int)(mouseposition.X), (int)(mouseposition.Y), 150, 150);
             Rectangle MRECT200 = new Rectangle((int)(mouseposition.X), (int)(mouseposition.Y), 200, 200);
-            Rectangle MRECTInvisible_PlaceHolder = new Rectangle(1, 1, 2, 2);
             if (TileName.TeleportIn == currentSelectedTile)
             {
                 sb.Draw(Textures[TileName.TeleportIn], MRECT50, Rect50p0, Color.White, this.rot, new Vector2(25, 25), SpriteEffects.None, 1f);
@@ -1012,7 +1011,6 @@ namespace PolyMorph.LevelEditor
             catch
             {
             }
-            float time = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             HandleCamera();
             #region DebugStuffs
