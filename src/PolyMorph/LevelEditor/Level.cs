@@ -1097,9 +1097,9 @@ namespace PolyMorph.LevelEditor
         FarseerPhysics.DebugViews.DebugViewXNA DVXNA;
         private void updateDebug(GameTime gameTime)
         {
-            var Vworld = Cam.SimProjection;
-            var Vview = Cam.SimView;
-            DVXNA.RenderDebugData(ref Vworld, ref Vview);
+            var projection = Cam.SimProjection;
+            var view = Cam.SimView;
+            DVXNA.RenderDebugData(ref projection, ref view);
             UpdateDebugCam(gameTime);
         }
         PolyGameEngine.Debug.Camera2D Cam;
